@@ -1,0 +1,26 @@
+namespace LormeDor.Back.Tips.WPFs.InputNumber
+{
+    public class ShowInputNumberWPF
+    {
+        /// <summary>
+        /// Static flag that CheckSmsCodeWPF sets once a code is confirmed.
+        /// </summary>
+        public static bool IsAuth;
+        public static bool AuthShowPopup()
+        {
+            UiDispatcher.DispatcherCallback(() =>
+            {
+                var x = new InputNumberWPF()
+                {
+                    AllowsTransparency = true,
+                    Owner = null,
+                    Topmost = true
+                };
+                x.ShowDialog();
+            });
+            // Invoke blocks until the dialog closes, so this reads the flag after the whole
+            // sign-in flow, including the nested SMS dialog.
+            return IsAuth;
+        }
+    }
+}
