@@ -9,7 +9,7 @@ using LormeDor.Back.Tips.Admin;
 using LormeDor.Back.Tips.PrintTemplates;
 using LormeDor.Back.Tips.ListEmployees;
 using LormeDor.Back.Tips.Settings;
-using System.Windows;
+using MessageBox = System.Windows.Forms.MessageBox;
 
 namespace LormeDor.Back.Tips
 {

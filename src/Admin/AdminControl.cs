@@ -73,7 +73,6 @@ namespace LormeDor.Back.Tips.Admin
             {
                 Name = "NameInstitution",
                 HeaderText = "Название заведения",
-                Selected = false,
             });
             _grid.Columns.Add(new DataGridViewButtonColumn
             {

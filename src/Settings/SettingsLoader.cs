@@ -7,7 +7,7 @@ using Resto.UI.Common;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Windows;
+using MessageBox = System.Windows.Forms.MessageBox;
 
 
 namespace LormeDor.Back.Tips.Settings
