@@ -38,6 +38,7 @@ namespace BackOffice
             var plugin = new TipsPlugin();
             plugin.SetAdapter(new PluginAdapter());
             var group = plugin.MenuGroup;
+            Application.ThreadException += (s, e) => MessageBox.Show(e.Exception.Message, group.Name);
 
             var menu = new TreeView { Dock = DockStyle.Left, Width = 220 };
             var groupNode = menu.Nodes.Add(group.Name);

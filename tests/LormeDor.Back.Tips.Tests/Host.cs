@@ -1,13 +1,21 @@
 using System;
 using System.Collections.Generic;
+using System.Configuration;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
 using System.Reflection;
+using System.Text.RegularExpressions;
 using System.Windows.Forms;
+using LormeDor.Back.Tips.ClientApi;
+using LormeDor.Back.Tips.ClientApi.DTOs;
 using LormeDor.Back.Tips.Settings;
 using Resto.BackApi.Core;
 using Resto.Framework.Data;
 using Resto.Framework.UI.Common;
+using Newtonsoft.Json;
+using TipsService;
 using MenuItem = Resto.BackApi.Core.MenuItem;
 
 [assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
@@ -20,6 +28,68 @@ namespace LormeDor.Back.Tips.Tests
     /// </summary>
     internal static class Host
     {
+        public const string AdminPhone = "+79001112233";
+
+        private static readonly int Port = FreePort();
+
+        /// <summary>
+        /// Points the plug-in's UrlTips at the tips service that the tests start on this machine.
+        /// </summary>
+        static Host()
+        {
+            var settings = (ApplicationSettingsBase)typeof(TipsPlugin).Assembly
+                .GetType("LormeDor.Back.Tips.Properties.Settings").GetProperty("Default").GetValue(null);
+            settings["UrlTips"] = $"http://127.0.0.1:{Port}/api/v2/";
+        }
+
+        private static int FreePort()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            var port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            return port;
+        }
+
+        /// <summary>
+        /// Starts the tips service stand-in, from its seed, writing what it sends into the log.
+        /// </summary>
+        public static TipsServer Service(StringWriter log)
+        {
+            var service = new TipsServer(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "tips-seed.json"), log);
+            service.Start($"http://127.0.0.1:{Port}/api/v2/");
+            return service;
+        }
+
+        /// <summary>
+        /// The last code the service sent (by SMS or mail).
+        /// </summary>
+        public static string LastCode(StringWriter log)
+        {
+            return Regex.Matches(log.ToString(), @"код (\d+)").Cast<Match>().Last().Groups[1].Value;
+        }
+
+        /// <summary>
+        /// The sign-in that InputNumberWPF and CheckSmsCodeWPF make, then the tab's SaveData.
+        /// </summary>
+        public static void SignIn(StringWriter log, TipsController controller)
+        {
+            ClientApiMethods.Login(new RequestLogin { Phone = AdminPhone, UserType = RequestLogin.UserTypes.Administrator });
+            var response = ClientApiMethods.СheckSms(new RequestSms { Phone = AdminPhone, Code = LastCode(log) });
+            var data = JsonConvert.DeserializeObject<ResponseSms>(response.Content.ReadAsStringAsync().Result);
+            SettingsLoader.Token = data.Token;
+            TipsController.SyncAdminWithApi(data.UserCode, AdminPhone);
+            controller.SaveData();
+        }
+
+        /// <summary>
+        /// Starts the plug-in again on the same store, as after a restart of the host.
+        /// </summary>
+        public static MenuGroup Restart()
+        {
+            EntityManager.ResetInstance();
+            return new TipsPlugin().MenuGroup;
+        }
         /// <summary>
         /// Starts the plug-in on a new store holding the given JSON (an empty store when null).
         /// </summary>
@@ -32,12 +102,18 @@ namespace LormeDor.Back.Tips.Tests
             return new TipsPlugin().MenuGroup;
         }
 
+        private static Form window;
+
         /// <summary>
-        /// Opens the group's item with this name in a new window's tabs and gives its control.
+        /// Opens the group's item with this name in the tabs of a new window and gives its control.
         /// </summary>
         public static T Open<T>(MenuGroup group, string name) where T : UserControl
         {
-            TabManager.INSTANCE.Tabs = new TabControl();
+            window?.Dispose();
+            window = new Form();
+            TabManager.INSTANCE.Tabs = new TabControl { Dock = DockStyle.Fill };
+            window.Controls.Add(TabManager.INSTANCE.Tabs);
+            window.Show();
             TabManager.INSTANCE.OpenTab(group.Items.Cast<MenuItem>().Single(i => i.QualifyingId == name).TabPage);
             return (T)TabManager.INSTANCE.Tabs.SelectedTab.Controls[0];
         }
@@ -49,6 +125,32 @@ namespace LormeDor.Back.Tips.Tests
         {
             EntityManager.ResetInstance();
             return SettingsLoader.CheckAndUpdate();
+        }
+
+        public static T Find<T>(Control root, Func<T, bool> which) where T : Control
+        {
+            return root.Controls.OfType<T>().Where(which)
+                .Concat(root.Controls.Cast<Control>().Select(c => Find(c, which)).Where(c => c != null))
+                .FirstOrDefault();
+        }
+
+        public static DataGridView Grid(Control root)
+        {
+            return Find<DataGridView>(root, g => true);
+        }
+
+        public static Button Button(Control root, string text)
+        {
+            return Find<Button>(root, b => b.Text == text);
+        }
+
+        /// <summary>
+        /// A click on the content of a grid's cell, as a mouse makes it.
+        /// </summary>
+        public static void Click(DataGridView grid, string column, int row)
+        {
+            typeof(DataGridView).GetMethod("OnCellContentClick", BindingFlags.NonPublic | BindingFlags.Instance)
+                .Invoke(grid, new object[] { new DataGridViewCellEventArgs(grid.Columns[column].Index, row) });
         }
 
         /// <summary>
