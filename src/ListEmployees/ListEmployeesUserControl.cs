@@ -70,9 +70,8 @@ namespace LormeDor.Back.Tips.ListEmployees
 
             _saveButton.Click += SaveDataClick;
 
-            // Only the refresh button is added to the panel, so SaveDataClick has no visible
-            // trigger from this screen.
             _panel.Controls.Add(_updateButton);
+            _panel.Controls.Add(_saveButton);
 
             _grid = new DataGridView
             {
@@ -136,8 +135,7 @@ namespace LormeDor.Back.Tips.ListEmployees
             _grid.Columns.Add(new DataGridViewButtonColumn
             {
                 Name = "Sync",
-                HeaderText = "Создать/Привязать/Отвязать",
-                UseColumnTextForButtonValue = true
+                HeaderText = "Создать/Привязать/Отвязать"
             });
 
             _grid.Columns.Add(new DataGridViewCheckBoxColumn
@@ -179,7 +177,8 @@ namespace LormeDor.Back.Tips.ListEmployees
                     return;
                 }
 
-                // Clicks in any other column still fall through to save and refresh below.
+                // Only the "Sync" column's action saves and rebuilds the grid, so a click into a
+                // recipient cell leaves the pick in progress.
                 if (e.ColumnIndex == _grid.Columns["Sync"].Index)
                 {
                     // The button caption decides the action; FillRow sets "Отвязать" only on rows
@@ -196,12 +195,12 @@ namespace LormeDor.Back.Tips.ListEmployees
                     {
                         SyncUser(e.RowIndex);
                     }
-                }
 
-                // Every handled click saves and rebuilds the grid, so row indexes are not valid
-                // after this point.
-                Controller.SaveData();
-                FillGrid(SettingsLoader.AdminsTips);
+                    // The action saves and rebuilds the grid, so row indexes are not valid after
+                    // this point.
+                    Controller.SaveData();
+                    FillGrid(SettingsLoader.AdminsTips);
+                }
             }
             catch (Exception ex)
             {
@@ -335,8 +334,9 @@ namespace LormeDor.Back.Tips.ListEmployees
         {
             foreach (DataGridViewRow row in _grid.Rows)
             {
-                // Rows with no chosen recipient have a null cell value, so ToString throws here
-                // and the save is reported as an error.
+                // Rows with no chosen recipient are skipped.
+                if (row.Cells["TipsEmployee"].Value == null)
+                    continue;
                 var tipUser = _adminPointUsers.FirstOrDefault(f => f.FullName == row.Cells["TipsEmployee"].Value.ToString());
                 if (tipUser != null) tipUser.IikoGuid = new Guid(row.Cells["IdEmployee"].Value.ToString());
             }
@@ -413,22 +413,15 @@ namespace LormeDor.Back.Tips.ListEmployees
             {
                 dataGridViewRow.Cells["Synced"].Value = true;
 
-                // A new button cell per row lets each row show its own caption, since the column's
-                // own text is not set.
-                dataGridViewRow.Cells["Sync"] = new DataGridViewButtonCell
-                {
-                    Value = "Отвязать"
-                };
+                // Each row shows its own caption, since the column's own text is not set.
+                dataGridViewRow.Cells["Sync"].Value = "Отвязать";
 
                 dataGridViewRow.Cells["PaymentLink"].Value = tipUser.PayUrl;
                 dataGridViewRow.Cells["TipsEmployee"].Value = tipUser.FullName;
             }
             else
             {
-                dataGridViewRow.Cells["Sync"] = new DataGridViewButtonCell
-                {
-                    Value = "Создать/Привязать"
-                };
+                dataGridViewRow.Cells["Sync"].Value = "Создать/Привязать";
             }
 
             // Identity columns are written on every row, linked or not, because CreateUser and

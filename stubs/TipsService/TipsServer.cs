@@ -29,6 +29,9 @@ namespace TipsService
         [JsonProperty("code")]
         public string Code { get; set; }
 
+        [JsonProperty("phone")]
+        public string Phone { get; set; }
+
         [JsonProperty("rating")]
         public string Rating { get; set; }
 
@@ -71,7 +74,7 @@ namespace TipsService
         [JsonProperty("recipients")]
         public List<Recipient> Recipients { get; set; }
 
-        [JsonIgnore]
+        [JsonProperty("token")]
         public string Token { get; set; }
     }
 
@@ -275,6 +278,7 @@ namespace TipsService
                 IsActive = 1,
                 FullName = Field(form, "fullname"),
                 Code = "R" + id,
+                Phone = phone,
                 Rating = "0",
                 PayUrl = "https://tips.example/pay/R" + id,
                 Tips = "0"

@@ -35,7 +35,8 @@ namespace LormeDor.Back.Tips.Tests
         /// </summary>
         private AdminControl SignedIn()
         {
-            Host.SignIn(log, Host.Open<AdminControl>(Host.Start(), Tab).Controller);
+            Host.Start();
+            Host.SignIn(log);
             return Host.Open<AdminControl>(Host.Restart(), Tab);
         }
 

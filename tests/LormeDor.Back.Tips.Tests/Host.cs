@@ -6,12 +6,15 @@ using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Reflection;
+using System.Runtime.InteropServices;
 using System.Text.RegularExpressions;
 using System.Windows.Forms;
 using LormeDor.Back.Tips.ClientApi;
 using LormeDor.Back.Tips.ClientApi.DTOs;
 using LormeDor.Back.Tips.Settings;
 using Resto.BackApi.Core;
+using Resto.Common.Plugins;
+using Resto.Data;
 using Resto.Framework.Data;
 using Resto.Framework.UI.Common;
 using Newtonsoft.Json;
@@ -72,14 +75,14 @@ namespace LormeDor.Back.Tips.Tests
         /// <summary>
         /// The sign-in that InputNumberWPF and CheckSmsCodeWPF make, then the tab's SaveData.
         /// </summary>
-        public static void SignIn(StringWriter log, TipsController controller)
+        public static void SignIn(StringWriter log)
         {
             ClientApiMethods.Login(new RequestLogin { Phone = AdminPhone, UserType = RequestLogin.UserTypes.Administrator });
             var response = ClientApiMethods.СheckSms(new RequestSms { Phone = AdminPhone, Code = LastCode(log) });
             var data = JsonConvert.DeserializeObject<ResponseSms>(response.Content.ReadAsStringAsync().Result);
             SettingsLoader.Token = data.Token;
             TipsController.SyncAdminWithApi(data.UserCode, AdminPhone);
-            controller.SaveData();
+            new TipsController(null).SaveData();
         }
 
         /// <summary>
@@ -90,6 +93,21 @@ namespace LormeDor.Back.Tips.Tests
             EntityManager.ResetInstance();
             return new TipsPlugin().MenuGroup;
         }
+        /// <summary>
+        /// A store with these users and the plug-in's settings record holding these entries.
+        /// </summary>
+        public static string Store(IEnumerable<User> users, params Setting[] entries)
+        {
+            return Store(users, PluginSettingsService.Serialize(entries.ToList()));
+        }
+
+        public static string Store(IEnumerable<User> users, string rawValue)
+        {
+            var key = new Guid(typeof(TipsPlugin).Assembly.GetCustomAttribute<GuidAttribute>().Value);
+            var record = new PluginSettings(Guid.NewGuid(), key, "TipsAdmin", rawValue);
+            return JsonConvert.SerializeObject(new { User = users, PluginSettings = new[] { record } });
+        }
+
         /// <summary>
         /// Starts the plug-in on a new store holding the given JSON (an empty store when null).
         /// </summary>
