@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using System.Net;
 using System.Windows.Forms;
@@ -9,27 +8,13 @@ using LormeDor.Back.Tips.ClientApi;
 using LormeDor.Back.Tips.ClientApi.DTOs;
 using LormeDor.Back.Tips.Settings;
 using Newtonsoft.Json;
-using TipsService;
 using Xunit;
 
 namespace LormeDor.Back.Tips.Tests
 {
-    public class AdminTabTests : IDisposable
+    public class AdminTabTests : ServiceTests
     {
         private const string Tab = "Администратор чаевых";
-        private readonly StringWriter log = new StringWriter();
-        private readonly TipsServer service;
-
-        public AdminTabTests()
-        {
-            service = Host.Service(log);
-        }
-
-        public void Dispose()
-        {
-            service.Dispose();
-        }
-
         /// <summary>
         /// The tab, opened after the seeded administrator signed in and the host restarted.
         /// </summary>

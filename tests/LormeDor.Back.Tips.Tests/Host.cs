@@ -33,7 +33,7 @@ namespace LormeDor.Back.Tips.Tests
     {
         public const string AdminPhone = "+79001112233";
 
-        private static readonly int Port = FreePort();
+        public static readonly string ServiceUrl = $"http://127.0.0.1:{FreePort()}/api/v2/";
 
         /// <summary>
         /// Points the plug-in's UrlTips at the tips service that the tests start on this machine.
@@ -42,7 +42,7 @@ namespace LormeDor.Back.Tips.Tests
         {
             var settings = (ApplicationSettingsBase)typeof(TipsPlugin).Assembly
                 .GetType("LormeDor.Back.Tips.Properties.Settings").GetProperty("Default").GetValue(null);
-            settings["UrlTips"] = $"http://127.0.0.1:{Port}/api/v2/";
+            settings["UrlTips"] = ServiceUrl;
         }
 
         private static int FreePort()
@@ -52,16 +52,6 @@ namespace LormeDor.Back.Tips.Tests
             var port = ((IPEndPoint)listener.LocalEndpoint).Port;
             listener.Stop();
             return port;
-        }
-
-        /// <summary>
-        /// Starts the tips service stand-in, from its seed, writing what it sends into the log.
-        /// </summary>
-        public static TipsServer Service(StringWriter log)
-        {
-            var service = new TipsServer(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "tips-seed.json"), log);
-            service.Start($"http://127.0.0.1:{Port}/api/v2/");
-            return service;
         }
 
         /// <summary>
@@ -192,6 +182,27 @@ namespace LormeDor.Back.Tips.Tests
                 action();
             }
             return texts;
+        }
+    }
+
+    /// <summary>
+    /// A test against the tips service stand-in, started from its seed for each test; the codes
+    /// it sends are written into the log.
+    /// </summary>
+    public abstract class ServiceTests : IDisposable
+    {
+        protected readonly StringWriter log = new StringWriter();
+        private readonly TipsServer service;
+
+        protected ServiceTests()
+        {
+            service = new TipsServer(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "tips-seed.json"), log);
+            service.Start(Host.ServiceUrl);
+        }
+
+        public void Dispose()
+        {
+            service.Dispose();
         }
     }
 }

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using LormeDor.Back.Tips.ClientApi;
@@ -9,12 +8,11 @@ using LormeDor.Back.Tips.ListEmployees;
 using LormeDor.Back.Tips.Settings;
 using Newtonsoft.Json.Linq;
 using Resto.Data;
-using TipsService;
 using Xunit;
 
 namespace LormeDor.Back.Tips.Tests
 {
-    public class ListEmployeesTabTests : IDisposable
+    public class ListEmployeesTabTests : ServiceTests
     {
         private const string Tab = "Список получателей";
         private static readonly Guid Ivanova = Guid.NewGuid();
@@ -28,19 +26,6 @@ namespace LormeDor.Back.Tips.Tests
             new User { Id = Guid.NewGuid(), ChildName = "Сидоров Олег", Phone = "+79161234503", Employee = true, Deleted = true },
             new User { Id = Guid.NewGuid(), ChildName = "Касса 1" }
         };
-
-        private readonly StringWriter log = new StringWriter();
-        private readonly TipsServer service;
-
-        public ListEmployeesTabTests()
-        {
-            service = Host.Service(log);
-        }
-
-        public void Dispose()
-        {
-            service.Dispose();
-        }
 
         /// <summary>
         /// The tab, opened after the seeded administrator signed in.
