@@ -36,7 +36,7 @@ namespace LormeDor.Back.Tips.ClientApi
         /// trailing slash would run its last segment straight into "user".
         /// </summary>
         private const string _checkSmsUrl = "user/checkSms/";
-        private const string _loginUrl = "user/checkSms/";
+        private const string _loginUrl = "user/login/";
         private const string _getAdminPointUsersUrl = "user/getAdminPointUsers/";
         private const string _getUserInfoUrl = "user/getUserInfo/";
         private const string _deleteAdminUserUrl = "user/deleteAdminUser/";

@@ -175,6 +175,8 @@ namespace TipsService
             var token = request.Headers["X-CHAEVIE-TOKEN"];
             switch (method)
             {
+                case "user/login/":
+                    return Login(form);
                 case "user/checkSms/":
                     return CheckSms(form);
                 case "user/getUserInfo/":
@@ -246,21 +248,30 @@ namespace TipsService
             };
         }
 
+        private Admin AdminByPhone(Dictionary<string, string> form)
+        {
+            var phone = Field(form, "phone");
+            return admins.FirstOrDefault(a => a.Phone == phone)
+                   ?? throw new ServiceError(HttpStatusCode.NotFound, "Администратор с номером " + phone + " не найден");
+        }
+
         /// <summary>
-        /// Without a code: sends one by SMS to the administrator's phone. With the code: signs in.
+        /// Sends a sign-in code by SMS to the administrator's phone.
+        /// </summary>
+        private object Login(Dictionary<string, string> form)
+        {
+            var admin = AdminByPhone(form);
+            Field(form, "user_type");
+            return Send("sms:" + admin.Phone, admin.Phone, "SMS на");
+        }
+
+        /// <summary>
+        /// Signs in with the code that Login sent.
         /// </summary>
         private object CheckSms(Dictionary<string, string> form)
         {
-            var phone = Field(form, "phone");
-            var admin = admins.FirstOrDefault(a => a.Phone == phone)
-                        ?? throw new ServiceError(HttpStatusCode.NotFound, "Администратор с номером " + phone + " не найден");
-            if (!form.TryGetValue("code", out var code))
-            {
-                Field(form, "user_type");
-                return Send("sms:" + phone, phone, "SMS на");
-            }
-
-            Confirm("sms:" + phone, phone, code);
+            var admin = AdminByPhone(form);
+            Confirm("sms:" + admin.Phone, admin.Phone, Field(form, "code"));
             admin.Token = Guid.NewGuid().ToString("N");
             return new { token = admin.Token, user_id = admin.UserId, user_code = admin.UserCode };
         }

@@ -19,6 +19,7 @@ using Resto.Framework.Data;
 using Resto.Framework.UI.Common;
 using Newtonsoft.Json;
 using TipsService;
+using Xunit;
 using MenuItem = Resto.BackApi.Core.MenuItem;
 
 [assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
@@ -67,7 +68,8 @@ namespace LormeDor.Back.Tips.Tests
         /// </summary>
         public static void SignIn(StringWriter log)
         {
-            ClientApiMethods.Login(new RequestLogin { Phone = AdminPhone, UserType = RequestLogin.UserTypes.Administrator });
+            var login = ClientApiMethods.Login(new RequestLogin { Phone = AdminPhone, UserType = RequestLogin.UserTypes.Administrator });
+            Assert.Equal(HttpStatusCode.OK, login.StatusCode);
             var response = ClientApiMethods.СheckSms(new RequestSms { Phone = AdminPhone, Code = LastCode(log) });
             var data = JsonConvert.DeserializeObject<ResponseSms>(response.Content.ReadAsStringAsync().Result);
             SettingsLoader.Token = data.Token;
