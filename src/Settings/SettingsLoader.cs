@@ -148,7 +148,7 @@ namespace LormeDor.Back.Tips.Settings
                 {
                     settingData = JsonConvert.DeserializeObject<SettingsData>(dataSerialized);
                 }
-                catch (System.InvalidOperationException)
+                catch (JsonException)
                 {
                     // Fallback for a value stored as a quoted, escaped JSON string: strips the
                     // outer quotes and all backslashes, e.g. "{\"Token\":\"t\"}" becomes

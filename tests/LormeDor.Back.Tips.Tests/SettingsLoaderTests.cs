@@ -1,4 +1,5 @@
 using LormeDor.Back.Tips.Settings;
+using Newtonsoft.Json;
 using Resto.Common.Plugins;
 using Resto.Data;
 using Xunit;
@@ -26,6 +27,15 @@ namespace LormeDor.Back.Tips.Tests
                 var checks = SettingsLoader.PrintingChecks;
                 Assert.False(checks.GuestBill || checks.Receipt || checks.DeliveryInvoice);
             }
+        }
+
+        [Fact]
+        public void AValueStoredAsAQuotedJsonStringIsRead()
+        {
+            var json = JsonConvert.SerializeObject(new SettingsData { Token = "t" });
+            Host.Start(Host.Store(new User[0], new TextBox { Key = "TipsAdmin", Value = JsonConvert.SerializeObject(json) }));
+
+            Assert.Equal("t", SettingsLoader.Token);
         }
     }
 }
