@@ -213,9 +213,9 @@ namespace LormeDor.Back.Tips.ListEmployees
         /// </summary>
         private void DeleteUser(int index)
         {
-            // Only the first admin's users are searched; First throws if no user has the selected
-            // name, and the catch in the caller shows the message.
-            var tipUsers = SettingsLoader.AdminsTips.First().Users;
+            // Every admin's users are searched, as the combo box lists them; First throws if no
+            // user has the selected name, and the catch in the caller shows the message.
+            var tipUsers = SettingsLoader.AdminsTips.SelectMany(s => s.Users);
 
             var nameUser = _grid["TipsEmployee", index].Value.ToString();
             // Clearing IikoGuid is the whole unlink; the recipient stays in the list.
@@ -230,7 +230,7 @@ namespace LormeDor.Back.Tips.ListEmployees
         private void SyncUser(int index)
         {
             // Lookup is by full name, so with duplicate names the first match wins.
-            var tipUsers = SettingsLoader.AdminsTips.First().Users;
+            var tipUsers = SettingsLoader.AdminsTips.SelectMany(s => s.Users);
 
             var nameUser = _grid["TipsEmployee", index].Value.ToString();
             var user = tipUsers.First(f => f.FullName == nameUser);
@@ -271,8 +271,7 @@ namespace LormeDor.Back.Tips.ListEmployees
                 return;
             }
 
-            // The user is created under the last admin but stored in the first admin's list; with
-            // a single admin these are the same.
+            // The user is created under the last admin and stored in its list.
             var requestAddUserToAdmins = new RequestAddNewUserToAdmin()
             {
                 UserCode = SettingsLoader.AdminsTips.Last().UserCode,
@@ -290,12 +289,12 @@ namespace LormeDor.Back.Tips.ListEmployees
                .ReadAsStringAsync();
 
                 var haveUsers = Newtonsoft.Json.JsonConvert.DeserializeObject<List<AdminPointUser>>(newUser.Result).Select(s => new TipUser(s.IsActive, s.Id, s.FullName, s.Code, s.PayUrl)).ToList();
-                // The new recipient is found by the iiko name it was created with, so a
-                // service-side name change makes First throw.
-                var user = haveUsers.First(f => f.FullName == _grid["IikoEmployee", index].Value.ToString());
+                // The new recipient is found by the iiko name it was created with, among those not
+                // yet in the list, so a service-side name change makes First throw.
+                var user = haveUsers.First(f => f.FullName == _grid["IikoEmployee", index].Value.ToString() && !_adminPointUsers.Exists(e => e.Code == f.Code));
 
                 user.IikoGuid = new Guid(_grid["IdEmployee", index].Value.ToString());
-                SettingsLoader.AdminsTips.First().Users.Add(user);
+                SettingsLoader.AdminsTips.Last().Users.Add(user);
 
                 Controller.SaveData();
 
@@ -399,9 +398,9 @@ namespace LormeDor.Back.Tips.ListEmployees
 
                 FillGrid(SettingsLoader.AdminsTips);
             }
-            catch
+            catch (Exception ex)
             {
-                return;
+                MessageBox.Show(ex.Message, "Я. Чаевые", MessageBoxButtons.OK, MessageBoxIcon.Error);
             }
         }
 

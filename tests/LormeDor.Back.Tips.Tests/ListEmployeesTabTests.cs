@@ -4,6 +4,7 @@ using System.Linq;
 using System.Windows.Forms;
 using LormeDor.Back.Tips.ClientApi;
 using LormeDor.Back.Tips.ClientApi.DTOs;
+using LormeDor.Back.Tips.DTOs;
 using LormeDor.Back.Tips.ListEmployees;
 using LormeDor.Back.Tips.Settings;
 using Newtonsoft.Json.Linq;
@@ -123,6 +124,31 @@ namespace LormeDor.Back.Tips.Tests
 
             Assert.Equal("Неверный номер телефона: 12-34", shown.Last());
             Assert.Equal(new[] { "R1", "R2" }, Host.Saved().AdminsTips.Single().Users.Select(u => u.Code));
+        }
+
+        /// <summary>
+        /// The signed-in administrator after another one, so its recipients are not the first's.
+        /// </summary>
+        [Fact]
+        public void WithTwoAdministratorsLinkUnlinkAndCreateReachTheSecondOnesRecipients()
+        {
+            Host.Start(Host.Store(Users));
+            Host.SignIn(log);
+            SettingsLoader.AdminsTips.Insert(0, new AdminTips("A0900"));
+            new TipsController(null).SaveData();
+            var grid = Host.Grid(Host.Open<ListEmployeesUserControl>(Host.Restart(), Tab));
+
+            grid["TipsEmployee", Row(grid, "Петров Сергей")].Value = "Кузнецов Павел";
+            var linked = Host.Answer(DialogResult.OK, () => Host.Click(grid, "Sync", Row(grid, "Петров Сергей")));
+            var unlinked = Host.Answer(DialogResult.OK, () => Host.Click(grid, "Sync", Row(grid, "Петров Сергей")));
+            Host.Answer(DialogResult.Yes, () => Host.Click(grid, "Sync", Row(grid, "Иванова Анна")));
+
+            Assert.Equal(new[] { "Сотрудник Петров Сергей связан с получателем чаевых Кузнецов Павел." }, linked);
+            Assert.Equal(new[] { "Петров Сергей успешно отвязан." }, unlinked);
+            var saved = Host.Saved().AdminsTips;
+            Assert.Empty(saved[0].Users);
+            Assert.Null(saved[1].Users.Single(u => u.Code == "R2").IikoGuid);
+            Assert.Equal(Ivanova, saved[1].Users.Single(u => u.FullName == "Иванова Анна").IikoGuid);
         }
 
         [Fact]
