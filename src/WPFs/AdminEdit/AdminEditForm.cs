@@ -6,11 +6,13 @@ namespace LormeDor.Back.Tips.WPFs.AdminEdit
     public class AdminEditForm
     {
         /// <summary>
-        /// Static and shared by every dialog; set by AdminEditWPF before it closes.
+        /// Static and shared by every dialog; cleared when one opens and set by AdminEditWPF before
+        /// it closes.
         /// </summary>
         public static bool IsNeedSave = false;
         public static bool ShowPopup(DTOs.AdminTips adminTips)
         {
+            IsNeedSave = false;
             // The dialog is created through the UI dispatcher; the flag is read after this call
             // returns.
             UiDispatcher.DispatcherCallback(() =>

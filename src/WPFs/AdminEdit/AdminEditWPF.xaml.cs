@@ -118,8 +118,10 @@ namespace LormeDor.Back.Tips.WPFs.AdminEdit
 
                 }
                 
-                // The committed copy is the same instance still bound to the form, so further
-                // edits before closing also reach it.
+                // The committed copy takes the original's place in the settings, and is the same
+                // instance still bound to the form, so further edits before closing also reach it.
+                var admins = Settings.SettingsLoader.AdminsTips;
+                admins[admins.IndexOf(_adminTips)] = temporaryAdminTips;
                 _adminTips = temporaryAdminTips;
                 // Read by AdminEditForm.ShowPopup after the dialog closes, telling the caller to
                 // persist the settings.
@@ -138,50 +140,63 @@ namespace LormeDor.Back.Tips.WPFs.AdminEdit
 
         private void SumbitEmailBtn(object sender, RoutedEventArgs e)
         {
-            // Confirms with the remembered address and the typed code; an empty code is passed as
-            // typed and left to the server to reject.
-            var response = ClientApiMethods.EditEmail(_email, CodeEmailTextBox.Text, _adminTips.UserCode, Settings.SettingsLoader.Token);
-            var body = response.Content.ReadAsStringAsync().Result;
-            if (response.StatusCode == HttpStatusCode.OK)
+            try
             {
-                MessageBox.Show("Почта изменена на -" + _email, "Я. Чаевые", MessageBoxButton.OK, MessageBoxImage.Information);
-                LabelCodeEmail.Visibility = System.Windows.Visibility.Hidden;
-                CodeEmailTextBox.Visibility = System.Windows.Visibility.Hidden;
-                sumbitEmailBtn.Visibility = System.Windows.Visibility.Hidden;
-                // Re-allows closing even if a phone code is still pending; the next Save
-                // re-evaluates both fields.
-                _canClose = true;
+                // Confirms with the remembered address and the typed code; an empty code is passed
+                // as typed and left to the server to reject.
+                var response = ClientApiMethods.EditEmail(_email, CodeEmailTextBox.Text, _adminTips.UserCode, Settings.SettingsLoader.Token);
+                var body = response.Content.ReadAsStringAsync().Result;
+                if (response.StatusCode == HttpStatusCode.OK)
+                {
+                    MessageBox.Show("Почта изменена на -" + _email, "Я. Чаевые", MessageBoxButton.OK, MessageBoxImage.Information);
+                    LabelCodeEmail.Visibility = System.Windows.Visibility.Hidden;
+                    CodeEmailTextBox.Visibility = System.Windows.Visibility.Hidden;
+                    sumbitEmailBtn.Visibility = System.Windows.Visibility.Hidden;
+                    // Re-allows closing even if a phone code is still pending; the next Save
+                    // re-evaluates both fields.
+                    _canClose = true;
+                }
+                else
+                {
+                    var test = JsonConvert.DeserializeObject<ResponceError>(body);
+                    MessageBox.Show(string.Join(", ", test.Errors), "Я. Чаевые", MessageBoxButton.OK, MessageBoxImage.Error);
+                }
             }
-            else
+            catch (Exception ex)
             {
-                var test = JsonConvert.DeserializeObject<ResponceError>(body);
-                MessageBox.Show(string.Join(", ", test.Errors), "Я. Чаевые", MessageBoxButton.OK, MessageBoxImage.Error);
+                MessageBox.Show(ex.Message, "Я. Чаевые", MessageBoxButton.OK, MessageBoxImage.Error);
             }
         }
 
         private void SumbitPhoneBtn(object sender, RoutedEventArgs e)
         {
-            var response = ClientApiMethods.EditPhone(_phone, CodePhoneTextBox.Text, _adminTips.UserCode, Settings.SettingsLoader.Token);
-            var body = response.Content.ReadAsStringAsync().Result;
-            if (response.StatusCode == HttpStatusCode.OK)
+            try
             {
-                MessageBox.Show("Телефон изменена на -" + _phone, "Я. Чаевые", MessageBoxButton.OK, MessageBoxImage.Information);
-                LabelCodePhone.Visibility = System.Windows.Visibility.Hidden;
-                CodePhoneTextBox.Visibility = System.Windows.Visibility.Hidden;
-                sumbitPhoneBtn.Visibility = System.Windows.Visibility.Hidden;
-                _canClose = true;
+                var response = ClientApiMethods.EditPhone(_phone, CodePhoneTextBox.Text, _adminTips.UserCode, Settings.SettingsLoader.Token);
+                var body = response.Content.ReadAsStringAsync().Result;
+                if (response.StatusCode == HttpStatusCode.OK)
+                {
+                    MessageBox.Show("Телефон изменена на -" + _phone, "Я. Чаевые", MessageBoxButton.OK, MessageBoxImage.Information);
+                    LabelCodePhone.Visibility = System.Windows.Visibility.Hidden;
+                    CodePhoneTextBox.Visibility = System.Windows.Visibility.Hidden;
+                    sumbitPhoneBtn.Visibility = System.Windows.Visibility.Hidden;
+                    _canClose = true;
+                }
+                else
+                {
+                    var test = JsonConvert.DeserializeObject<ResponceError>(body);
+                    MessageBox.Show(string.Join(", ", test.Errors), "Я. Чаевые", MessageBoxButton.OK, MessageBoxImage.Error);
+                }
             }
-            else
+            catch (Exception ex)
             {
-                var test = JsonConvert.DeserializeObject<ResponceError>(body);
-                MessageBox.Show(string.Join(", ", test.Errors), "Я. Чаевые", MessageBoxButton.OK, MessageBoxImage.Error);
+                MessageBox.Show(ex.Message, "Я. Чаевые", MessageBoxButton.OK, MessageBoxImage.Error);
             }
         }
 
         private void CanselBtn_Click(object sender, RoutedEventArgs e)
         {
-            // Reset here because the flag is static and would otherwise keep the result of an
-            // earlier dialog.
+            // Reset here because a Save that still awaits a code has already set the flag.
             AdminEditForm.IsNeedSave = false;
             Close();
         }

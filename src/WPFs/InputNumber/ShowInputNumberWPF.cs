@@ -3,11 +3,13 @@ namespace LormeDor.Back.Tips.WPFs.InputNumber
     public class ShowInputNumberWPF
     {
         /// <summary>
-        /// Static flag that CheckSmsCodeWPF sets once a code is confirmed.
+        /// Static flag that CheckSmsCodeWPF sets once a code is confirmed; cleared when the sign-in
+        /// opens.
         /// </summary>
         public static bool IsAuth;
         public static bool AuthShowPopup()
         {
+            IsAuth = false;
             UiDispatcher.DispatcherCallback(() =>
             {
                 var x = new InputNumberWPF()

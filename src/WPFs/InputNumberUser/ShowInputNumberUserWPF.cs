@@ -3,7 +3,8 @@ namespace LormeDor.Back.Tips.WPFs.InputNumberUser
     public class ShowInputNumberUserWPF
     {
         /// <summary>
-        /// Never reset between calls, so after a cancel the previous number is returned.
+        /// Not reset by ShowPopup, so its caller clears it first; else a cancel would return the
+        /// previous number.
         /// </summary>
         public static string Number = "";
         public static string ShowPopup()
