@@ -58,6 +58,9 @@ namespace LormeDor.Back.Tips.WPFs
 
                     app.Run();
                 });
+                // A background thread, so the running application doesn't keep the host's process
+                // alive once the host exits.
+                thread.IsBackground = true;
                 thread.SetApartmentState(ApartmentState.STA);
                 thread.Start();
 
