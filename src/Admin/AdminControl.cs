@@ -21,10 +21,9 @@ namespace LormeDor.Back.Tips.Admin
         protected FlowLayoutPanel _panel;
         private Button _authBtn;
         /// <summary>
-        /// The grid is static, so every instance of this control shares it, and each new instance's
-        /// Initialize replaces it for all of them.
+        /// Each instance of this control has its own grid, made by its Initialize.
         /// </summary>
-        protected static DataGridView _grid;
+        protected DataGridView _grid;
         #endregion
 
         #region Конструктор и методы
