@@ -61,7 +61,7 @@ namespace LormeDor.Back.Tips.ClientApi
         }
         #endregion
         #region 
-        public static HttpResponseMessage СheckSms(RequestSms sms)
+        public static HttpResponseMessage CheckSms(RequestSms sms)
         {
             try
             {

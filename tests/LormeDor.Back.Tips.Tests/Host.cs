@@ -70,7 +70,7 @@ namespace LormeDor.Back.Tips.Tests
         {
             var login = ClientApiMethods.Login(new RequestLogin { Phone = AdminPhone, UserType = RequestLogin.UserTypes.Administrator });
             Assert.Equal(HttpStatusCode.OK, login.StatusCode);
-            var response = ClientApiMethods.СheckSms(new RequestSms { Phone = AdminPhone, Code = LastCode(log) });
+            var response = ClientApiMethods.CheckSms(new RequestSms { Phone = AdminPhone, Code = LastCode(log) });
             var data = JsonConvert.DeserializeObject<ResponseSms>(response.Content.ReadAsStringAsync().Result);
             SettingsLoader.Token = data.Token;
             TipsController.SyncAdminWithApi(data.UserCode, AdminPhone);

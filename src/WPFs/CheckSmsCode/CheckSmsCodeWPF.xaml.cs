@@ -33,7 +33,7 @@ namespace LormeDor.Back.Tips.WPFs.CheckSmsCode
             try
             {
                 error_message.Visibility = Visibility.Hidden;
-                var response = ClientApiMethods.СheckSms(new RequestSms
+                var response = ClientApiMethods.CheckSms(new RequestSms
                 {
                     Phone = phoneBox.Text,
                     Code = code.Text
