@@ -17,9 +17,9 @@ namespace LormeDor.Back.Tips.Admin
 
         public override UserControl CreateControl()
         {
-            var controller = new AdminControl();
-            _controller = controller.Controller;
-            return controller;
+            var adminControl = new AdminControl();
+            _controller = adminControl.Controller;
+            return adminControl;
         }
 
         /// <summary>

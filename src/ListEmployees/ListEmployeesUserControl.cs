@@ -285,10 +285,10 @@ namespace LormeDor.Back.Tips.ListEmployees
             {
                 // The full user list is fetched again because only it gives the new recipient's
                 // id, code and pay link; .Result blocks the UI thread.
-                var newUser = ClientApiMethods.GetAdminPointUsers(SettingsLoader.AdminsTips.Last().UserCode, SettingsLoader.Token).Content
+                var usersContent = ClientApiMethods.GetAdminPointUsers(SettingsLoader.AdminsTips.Last().UserCode, SettingsLoader.Token).Content
                .ReadAsStringAsync();
 
-                var haveUsers = Newtonsoft.Json.JsonConvert.DeserializeObject<List<AdminPointUser>>(newUser.Result).Select(s => new TipUser(s.IsActive, s.Id, s.FullName, s.Code, s.PayUrl)).ToList();
+                var haveUsers = Newtonsoft.Json.JsonConvert.DeserializeObject<List<AdminPointUser>>(usersContent.Result).Select(s => new TipUser(s.IsActive, s.Id, s.FullName, s.Code, s.PayUrl)).ToList();
                 // The new recipient is found by the iiko name it was created with, among those not
                 // yet in the list, so a service-side name change makes First throw.
                 var user = haveUsers.First(f => f.FullName == _grid["IikoEmployee", index].Value.ToString() && !_adminPointUsers.Exists(e => e.Code == f.Code));
@@ -344,13 +344,13 @@ namespace LormeDor.Back.Tips.ListEmployees
         /// <summary>
         /// Заполняет таблицу сотрудников.
         /// </summary>
-        public void FillGrid(List<AdminTips> adminPointUsers)
+        public void FillGrid(List<AdminTips> adminsTips)
         {
             // The list is cleared, not replaced, so references held by FillRow stay the same
             // object.
             _adminPointUsers.Clear();
 
-            foreach (var admin in adminPointUsers)
+            foreach (var admin in adminsTips)
             {
                 _adminPointUsers.AddRange(admin.Users.ToList());
             }

@@ -60,8 +60,8 @@ namespace LormeDor.Back.Tips.WPFs.AdminEdit
                 var body = response.Content.ReadAsStringAsync().Result;
                 if (response.StatusCode != HttpStatusCode.OK)
                 {
-                    var test = JsonConvert.DeserializeObject<ResponceError>(body);
-                    MessageBox.Show(string.Join(", ", test.Errors), "Я. Чаевые", MessageBoxButton.OK, MessageBoxImage.Error);
+                    var error = JsonConvert.DeserializeObject<ResponceError>(body);
+                    MessageBox.Show(string.Join(", ", error.Errors), "Я. Чаевые", MessageBoxButton.OK, MessageBoxImage.Error);
                     return;
                 }
                 if (temporaryAdminTips.Email != _adminTips.Email)
@@ -86,8 +86,8 @@ namespace LormeDor.Back.Tips.WPFs.AdminEdit
                     }
                     else
                     {
-                        var test = JsonConvert.DeserializeObject<ResponceError>(bodyEmail);
-                        MessageBox.Show(string.Join(", ", test.Errors), "Я. Чаевые", MessageBoxButton.OK, MessageBoxImage.Error);
+                        var error = JsonConvert.DeserializeObject<ResponceError>(bodyEmail);
+                        MessageBox.Show(string.Join(", ", error.Errors), "Я. Чаевые", MessageBoxButton.OK, MessageBoxImage.Error);
                         return;
                     }
 
@@ -111,8 +111,8 @@ namespace LormeDor.Back.Tips.WPFs.AdminEdit
                     }
                     else
                     {
-                        var test = JsonConvert.DeserializeObject<ResponceError>(bodyPhone);
-                        MessageBox.Show(string.Join(", ", test.Errors), "Я. Чаевые", MessageBoxButton.OK, MessageBoxImage.Error);
+                        var error = JsonConvert.DeserializeObject<ResponceError>(bodyPhone);
+                        MessageBox.Show(string.Join(", ", error.Errors), "Я. Чаевые", MessageBoxButton.OK, MessageBoxImage.Error);
                         return;
                     }
 
@@ -158,8 +158,8 @@ namespace LormeDor.Back.Tips.WPFs.AdminEdit
                 }
                 else
                 {
-                    var test = JsonConvert.DeserializeObject<ResponceError>(body);
-                    MessageBox.Show(string.Join(", ", test.Errors), "Я. Чаевые", MessageBoxButton.OK, MessageBoxImage.Error);
+                    var error = JsonConvert.DeserializeObject<ResponceError>(body);
+                    MessageBox.Show(string.Join(", ", error.Errors), "Я. Чаевые", MessageBoxButton.OK, MessageBoxImage.Error);
                 }
             }
             catch (Exception ex)
@@ -184,8 +184,8 @@ namespace LormeDor.Back.Tips.WPFs.AdminEdit
                 }
                 else
                 {
-                    var test = JsonConvert.DeserializeObject<ResponceError>(body);
-                    MessageBox.Show(string.Join(", ", test.Errors), "Я. Чаевые", MessageBoxButton.OK, MessageBoxImage.Error);
+                    var error = JsonConvert.DeserializeObject<ResponceError>(body);
+                    MessageBox.Show(string.Join(", ", error.Errors), "Я. Чаевые", MessageBoxButton.OK, MessageBoxImage.Error);
                 }
             }
             catch (Exception ex)

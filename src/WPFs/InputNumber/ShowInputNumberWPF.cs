@@ -12,13 +12,13 @@ namespace LormeDor.Back.Tips.WPFs.InputNumber
             IsAuth = false;
             UiDispatcher.DispatcherCallback(() =>
             {
-                var x = new InputNumberWPF()
+                var inputNumber = new InputNumberWPF()
                 {
                     AllowsTransparency = true,
                     Owner = null,
                     Topmost = true
                 };
-                x.ShowDialog();
+                inputNumber.ShowDialog();
             });
             // Invoke blocks until the dialog closes, so this reads the flag after the whole
             // sign-in flow, including the nested SMS dialog.

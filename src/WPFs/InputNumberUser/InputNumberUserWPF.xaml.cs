@@ -16,13 +16,13 @@ namespace LormeDor.Back.Tips.WPFs.InputNumberUser
         private void BtnLogin_Click(object sender, RoutedEventArgs e)
         {
             // Same mask stripping and validation as the administrator sign-in window.
-            var Number = numberBox.Text.Replace("-", "").Replace("(", "").Replace(")", "");
-            if (IsPhoneNumber(Number))
+            var number = numberBox.Text.Replace("-", "").Replace("(", "").Replace(")", "");
+            if (IsPhoneNumber(number))
             {
                 errorMessage.Visibility = Visibility.Hidden;
                 // The number is handed back through a static field; cancelling leaves it as it
                 // was.
-                ShowInputNumberUserWPF.Number = Number;
+                ShowInputNumberUserWPF.Number = number;
                 Close();
             }
             else
