@@ -66,7 +66,7 @@ namespace LormeDor.Back.Tips.ClientApi
             try
             {
                 //тип данных отправки
-                var http = new System.Net.Http.HttpClient();
+                var http = new HttpClient();
                 var form = new MultipartFormDataContent();
                 // Multipart form field names come from the constants above and must match the
                 // names the server reads.
@@ -81,7 +81,7 @@ namespace LormeDor.Back.Tips.ClientApi
         }
         public static HttpResponseMessage Login(RequestLogin  login)
         {
-            var http = new System.Net.Http.HttpClient();
+            var http = new HttpClient();
             var form = new MultipartFormDataContent();
             form.Add(new StringContent(login.Phone), _phoneServerName);
             // The user type is sent as the enum name "Administrator", not as its number 2.
@@ -126,7 +126,7 @@ namespace LormeDor.Back.Tips.ClientApi
             try
             {
                 //тип данных отправки
-                var http = new System.Net.Http.HttpClient();
+                var http = new HttpClient();
                 http.DefaultRequestHeaders.Add(_authType, token);
                 var form = new MultipartFormDataContent();
                 form.Add(new StringContent(adminCode), _userCodeServerName);
@@ -146,7 +146,7 @@ namespace LormeDor.Back.Tips.ClientApi
             try
             {
                 //тип данных отправки
-                var http = new System.Net.Http.HttpClient();
+                var http = new HttpClient();
                 http.DefaultRequestHeaders.Add(_authType, token);
                 var form = new MultipartFormDataContent();
                 form.Add(new StringContent(requestAddNewUserToAdmin.UserCode), _userCodeServerName);
@@ -165,7 +165,7 @@ namespace LormeDor.Back.Tips.ClientApi
             try
             {
                 //тип данных отправки
-                var http = new System.Net.Http.HttpClient();
+                var http = new HttpClient();
                 http.DefaultRequestHeaders.Add(_authType, token);
                 var form = new MultipartFormDataContent();
                 form.Add(new StringContent(requestEditAdminInfo.UserCode), _userCodeServerName);
@@ -201,7 +201,7 @@ namespace LormeDor.Back.Tips.ClientApi
             try
             {
                 //тип данных отправки
-                var http = new System.Net.Http.HttpClient();
+                var http = new HttpClient();
                 http.DefaultRequestHeaders.Add(_authType, token);
                 var form = new MultipartFormDataContent();
                 form.Add(new StringContent(email), _emailServerName);
@@ -225,7 +225,7 @@ namespace LormeDor.Back.Tips.ClientApi
             try
             {
                 //тип данных отправки
-                var http = new System.Net.Http.HttpClient();
+                var http = new HttpClient();
                 http.DefaultRequestHeaders.Add(_authType, token);
                 var form = new MultipartFormDataContent();
                 form.Add(new StringContent(phone), _phoneServerName);

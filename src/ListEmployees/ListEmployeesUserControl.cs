@@ -356,11 +356,11 @@ namespace LormeDor.Back.Tips.ListEmployees
             }
             try
             {
-                var users = Resto.Framework.Data.EntityManager.INSTANCE.GetAll<Resto.Data.User>().Where((Resto.Data.User u) => u.Employee && !u.Deleted).ToList();
+                var users = Resto.Framework.Data.EntityManager.INSTANCE.GetAll<Resto.Data.User>().Where(u => u.Employee && !u.Deleted).ToList();
                 // The entity manager is reset and read again so the grid reflects fresh iiko data;
                 // the first read is not used.
                 Resto.Framework.Data.EntityManager.ResetInstance();
-                var usersAfter = Resto.Framework.Data.EntityManager.INSTANCE.GetAll<Resto.Data.User>().Where((Resto.Data.User u) => u.Employee && !u.Deleted).ToList();
+                var usersAfter = Resto.Framework.Data.EntityManager.INSTANCE.GetAll<Resto.Data.User>().Where(u => u.Employee && !u.Deleted).ToList();
 
                 _grid.Rows.Clear();
 

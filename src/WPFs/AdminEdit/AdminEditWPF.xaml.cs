@@ -78,9 +78,9 @@ namespace LormeDor.Back.Tips.WPFs.AdminEdit
                         // edited again before confirming.
                         _email = temporaryAdminTips.Email;
                         
-                        LabelCodeEmail.Visibility = System.Windows.Visibility.Visible;
-                        CodeEmailTextBox.Visibility = System.Windows.Visibility.Visible;
-                        sumbitEmailBtn.Visibility = System.Windows.Visibility.Visible;
+                        LabelCodeEmail.Visibility = Visibility.Visible;
+                        CodeEmailTextBox.Visibility = Visibility.Visible;
+                        sumbitEmailBtn.Visibility = Visibility.Visible;
                         _canClose = false;
                         
                     }
@@ -102,9 +102,9 @@ namespace LormeDor.Back.Tips.WPFs.AdminEdit
                     {
                         
                         _phone = temporaryAdminTips.Phone;
-                        LabelCodePhone.Visibility = System.Windows.Visibility.Visible;
-                        CodePhoneTextBox.Visibility = System.Windows.Visibility.Visible;
-                        sumbitPhoneBtn.Visibility = System.Windows.Visibility.Visible;
+                        LabelCodePhone.Visibility = Visibility.Visible;
+                        CodePhoneTextBox.Visibility = Visibility.Visible;
+                        sumbitPhoneBtn.Visibility = Visibility.Visible;
                         _canClose = false;
                         
                         
@@ -149,9 +149,9 @@ namespace LormeDor.Back.Tips.WPFs.AdminEdit
                 if (response.StatusCode == HttpStatusCode.OK)
                 {
                     MessageBox.Show("Почта изменена на -" + _email, "Я. Чаевые", MessageBoxButton.OK, MessageBoxImage.Information);
-                    LabelCodeEmail.Visibility = System.Windows.Visibility.Hidden;
-                    CodeEmailTextBox.Visibility = System.Windows.Visibility.Hidden;
-                    sumbitEmailBtn.Visibility = System.Windows.Visibility.Hidden;
+                    LabelCodeEmail.Visibility = Visibility.Hidden;
+                    CodeEmailTextBox.Visibility = Visibility.Hidden;
+                    sumbitEmailBtn.Visibility = Visibility.Hidden;
                     // Re-allows closing even if a phone code is still pending; the next Save
                     // re-evaluates both fields.
                     _canClose = true;
@@ -177,9 +177,9 @@ namespace LormeDor.Back.Tips.WPFs.AdminEdit
                 if (response.StatusCode == HttpStatusCode.OK)
                 {
                     MessageBox.Show("Телефон изменена на -" + _phone, "Я. Чаевые", MessageBoxButton.OK, MessageBoxImage.Information);
-                    LabelCodePhone.Visibility = System.Windows.Visibility.Hidden;
-                    CodePhoneTextBox.Visibility = System.Windows.Visibility.Hidden;
-                    sumbitPhoneBtn.Visibility = System.Windows.Visibility.Hidden;
+                    LabelCodePhone.Visibility = Visibility.Hidden;
+                    CodePhoneTextBox.Visibility = Visibility.Hidden;
+                    sumbitPhoneBtn.Visibility = Visibility.Hidden;
                     _canClose = true;
                 }
                 else
