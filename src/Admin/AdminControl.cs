@@ -151,8 +151,7 @@ namespace LormeDor.Back.Tips.Admin
                     MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
                 return;
             }
-            // Null sender and arguments are passed because the handler is called directly, not
-            // raised by an event.
+            // Null code and phone make the sync use the first stored administrator's.
             TipsController.SyncAdminWithApi(null, null);
             FillGrid(SettingsLoader.AdminsTips);
         }

@@ -18,8 +18,8 @@ namespace LormeDor.Back.Tips.WPFs.InputNumberUser
                     Topmost = true
                 };
                 inputNumber.ShowDialog();
-                // The lambda's value is discarded by the Action overload; the read after Invoke
-                // returns the number.
+                // The lambda's value goes through the Func overload and is discarded; the read
+                // after Invoke returns the number.
                 return Number;
             });
             return Number;
